@@ -119,7 +119,7 @@ namespace AltaZa
         /// <param name="_power"></param>
         /// <param name="AntiAttack"></param>
         /// <param name="AntiGun"></param>
-        public void SetBulletData(float _power, bool AntiAttack, bool AntiGun, int HitStopTime,bool isUnvFlag)
+        public void SetBulletData(float _power, bool AntiAttack, bool AntiGun, int HitStopTime,bool isUnvFlag = true)
         {
             EffectDamage e = new EffectDamage(_power, HitStopTime,isUnvFlag,_direction);
             // Inserted at the front so SearchOfDamageEffect finds the newest damage effect first.

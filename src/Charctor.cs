@@ -5,11 +5,6 @@ using System.Drawing;
 using Microsoft.DirectX.Direct3D;
 using Microsoft.DirectX.DirectSound;
 using System.Windows.Forms;
-using AltaZa.EikiIIEnemy;
-using UnisonKanakoSuwako;
-using AltaZa.ChnmaEnemys;
-using UnisonChenNazrin;
-using ClearData;
 
 namespace AltaZa {
 	/// <summary>
@@ -994,7 +989,7 @@ namespace AltaZa {
 		//当たった後の処理//
 		//---------//
 		public override void ColledAction(BaseCharactor b) {
-			if (b is Onbashira) {
+			if (b is UnisonKanakoSuwako.Onbashira) {
 				this._position -= this._v;
 			} else if (b is Charctor) {
 				Charctor ch = b as Charctor;

@@ -132,7 +132,7 @@ namespace AltaZa
                 // decides, by attack type, whether this shot is destroyed.
                 if (CheckParent(a.Parent))
                 {
-                    CheckIsDestraction(a.Type);
+                    CheckIsDestraction((TYPE)a.Type);
                 }
             }
         }

@@ -258,7 +258,7 @@ namespace AltaZa
 				_hitflag = true;
 
 			// If nothing steps on it, the mine detonates by itself after FPS * 20 frames.
-			if (frameCount > FPS * 20)
+			if (frameCount > MainForm.FPS * 20)
 			{
 				state = STATE.Bomb;
 				c.Initialize();
@@ -275,7 +275,7 @@ namespace AltaZa
 			frameCount++;
 			// Before exploding, the mine blinks by toggling visibility every 3 frames for FPS / 5
 			// frames.
-			if (frameCount < FPS / 5)
+			if (frameCount < MainForm.FPS / 5)
 			{
 				if (frameCount % 3 == 0)
 					_drawFlag = _drawFlag ? false : true;
@@ -1015,7 +1015,7 @@ namespace AltaZa
 			if (frameCount % 15 == 0)
 			{
 				KyokoShot k = new KyokoShot(parent, this);
-				k.SetBulletData(10F, false, false, FPS / 2, false);
+				k.SetBulletData(10F, false, false, MainForm.FPS / 2, false);
 				MainForm.AddReserved(k);
 				bulletList.Add(k);
 				MainForm.SetOfSound("shot2");
@@ -1216,7 +1216,7 @@ namespace AltaZa
 				GameSystem.AddBlastEffect(Position);
 				state = STATE.Stop;
 				// After stopping, the recovery lasts just over half a second with no hitbox.
-				time = FPS / 2;
+				time = MainForm.FPS / 2;
 				MainForm.SetOfSound("shot3");
 				// Stopping early scatters 20 slow pellets within ±10 degrees of the facing
 				// direction.

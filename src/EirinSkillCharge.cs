@@ -273,7 +273,7 @@ namespace AltaZa
                 // Only the parent's own destroying attacks end this shot.
                 if (CheckParent(target.Parent))
                 {
-                    if (CheckIsDestraction(target.Type)) 
+                    if (CheckIsDestraction((TYPE)target.Type)) 
                     {
                         Death();
                     }

@@ -181,7 +181,7 @@ namespace AltaZa
                 if (!object.Equals(parent, a.Parent))
                 {
                     //相手の攻撃が相殺するタイプだったら
-                    if (CheckIsDestraction(a.Type))
+                    if (CheckIsDestraction((TYPE)a.Type))
                     {
                         a.SetEffect(effectList);
                     }
@@ -357,8 +357,8 @@ namespace AltaZa
                 // or Special make the owner hittable again while the dash goes on.
                 if (!CheckType(b))
                 {
-                    if ((b as Attack).Type != Attack.TYPE.Gun &&
-                        (b as Attack).Type != Attack.TYPE.Special)
+                    if ((b as Attack).Type != (int)Attack.TYPE.Gun &&
+                        (b as Attack).Type != (int)Attack.TYPE.Special)
                     {
                         parent.HitFlag = true;
                     }
@@ -1226,7 +1226,7 @@ namespace AltaZa
                 if (!CheckParent(a.Parent))
                 {
                     //相手の攻撃が相殺するタイプだったら
-                    if (CheckIsDestraction(a.Type))
+                    if (CheckIsDestraction((TYPE)a.Type))
                     {
                         a.SetEffect(effectList);
                     }

@@ -29,7 +29,7 @@ namespace AltaZa
         /// </summary>
         protected Charctor parent;
 
-        protected BaseCharactor _object;
+        protected Attack _object;
 
         /// <summary>
         /// アイテムの効果

@@ -172,7 +172,7 @@ namespace AltaZa
                     // A destroying type from an enemy stops collisions and hides the sprite, but
                     // leaves the state unchanged, so the dash and the parent's invulnerability go
                     // on until time runs out.
-                    if (CheckIsDestraction(target.Type))
+                    if (CheckIsDestraction((TYPE)target.Type))
                     {
                         _hitflag = false;
                         _drawFlag = false;

@@ -34,7 +34,7 @@ namespace AltaZa
             Inputdevice_Keyboard = null;
         public static bool isForm = true;
 
-        private const int FPS = 60;
+        public const int FPS = 60;
         public static Microsoft.DirectX.Direct3D.Font _font = null;
         public static PresentParameters presentParameters;
         public static Sprite _sprite = null;

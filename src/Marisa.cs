@@ -1,5 +1,4 @@
 using Microsoft.DirectX;
-using UnisonChenNazrin;
 
 namespace AltaZa {
 	/// <summary>

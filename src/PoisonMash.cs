@@ -216,7 +216,7 @@ namespace AltaZa
                     // stopped.
                     if (randomCore.Next(5) == 0)
                     {
-                        ItemPoisonMash item = new ItemPoisonMash("meny", 32, 32, _position);
+                        ItemPoisonMash item = new ItemPoisonMash("meny", 32, 32, _position, false);
                         MainForm.AddReserved(item);
                     }
                     state = STATE.Dead;

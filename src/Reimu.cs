@@ -1,5 +1,4 @@
 using Microsoft.DirectX;
-using UnisonKomaMoko;
 
 namespace AltaZa {
 	class Reimu : Charctor {

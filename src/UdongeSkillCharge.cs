@@ -128,7 +128,7 @@ namespace AltaZa
 				Attack a = b as Attack;
 				if (!CheckParent(a.Parent))
 				{
-					if (CheckIsDestraction(a.Type))
+					if (CheckIsDestraction((TYPE)a.Type))
 					{
 						CreateChild();
 					}

@@ -124,7 +124,7 @@ namespace AltaZa.Enemy
                     // off hits and drawing, but the dash keeps moving.
                     if (!CheckParent(a.Parent))
                     {
-                        if (CheckIsDestraction(a.Type))
+                        if (CheckIsDestraction((TYPE)a.Type))
                         {
                             _hitflag = false;
                             _drawFlag = false;
@@ -161,7 +161,7 @@ namespace AltaZa.Enemy
             if (actionTime < 40)
             {
                 Search();
-                _v = BaseCharactor.Poler(_direction + 180, 0.1f);
+                _v = Poler(_direction + 180, 0.1f);
                 _position += _v;
                 stopTime = 90;
             }

@@ -145,11 +145,15 @@ namespace Microsoft.DirectX.Direct3D
         public void BeginScene() { }
         public void EndScene() { }
 
+        /// <summary>As a windowed swap chain does, stretches the back buffer over the client area.</summary>
         public void Present()
         {
             if (!window.IsHandleCreated || !window.Visible) return;
             using (Graphics g = window.CreateGraphics())
-                g.DrawImageUnscaled(BackBuffer, 0, 0);
+            {
+                g.InterpolationMode = InterpolationMode.NearestNeighbor;
+                g.DrawImage(BackBuffer, window.ClientRectangle);
+            }
         }
     }
 

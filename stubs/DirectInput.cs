@@ -66,6 +66,7 @@ namespace Microsoft.DirectX.DirectInput
     {
         private static readonly Dictionary<Keys, int> codes = KeyCodes();
         private readonly bool[] down = new bool[256];
+        private readonly bool[] tapped = new bool[256];
         public readonly InputDeviceProperties Properties = new InputDeviceProperties();
         public readonly List<DeviceObjectInstance> Objects = new List<DeviceObjectInstance>();
 
@@ -84,7 +85,9 @@ namespace Microsoft.DirectX.DirectInput
         private void SetKey(Keys key, bool isDown)
         {
             int code;
-            if (codes.TryGetValue(key, out code)) down[code] = isDown;
+            if (!codes.TryGetValue(key, out code)) return;
+            down[code] = isDown;
+            tapped[code] |= isDown;
         }
 
         public void Acquire() { }
@@ -92,9 +95,13 @@ namespace Microsoft.DirectX.DirectInput
         public void SetDataFormat(DeviceDataFormat format) { }
         public JoystickState CurrentJoystickState { get { return new JoystickState(); } }
 
+        /// <summary>A key pressed since the last read counts as down once, so a short tap is not lost.</summary>
         public KeyboardState GetCurrentKeyboardState()
         {
-            return new KeyboardState((bool[])down.Clone());
+            bool[] state = new bool[256];
+            for (int i = 0; i < 256; i++) state[i] = down[i] || tapped[i];
+            Array.Clear(tapped, 0, 256);
+            return new KeyboardState(state);
         }
 
         private static Dictionary<Keys, int> KeyCodes()

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using AltaZa;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AltaZa.Tests
+{
+    /// <summary>
+    /// The program, joined as Program.Main joins it, once a test run: MainForm's state is static.
+    /// Each test starts from a new title scene and drives the game with the keys of Key.cfg.
+    /// </summary>
+    public static class Game
+    {
+        public const Keys Up = Keys.Up, Down = Keys.Down, Right = Keys.Right, Left = Keys.Left,
+            A = Keys.Z, B = Keys.X, C = Keys.C, D = Keys.V, Pause = Keys.Return;
+        public const Keys A2 = Keys.G, B2 = Keys.H, Left2 = Keys.A, Right2 = Keys.D, Up2 = Keys.W, Down2 = Keys.S;
+
+        private static MainForm form;
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+
+        public static MainForm Form { get { return form; } }
+
+        /// <summary>Starts the program the first time; later calls go back to a new title scene.</summary>
+        public static MainForm Title()
+        {
+            if (form == null)
+            {
+                Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+                File.WriteAllText("diagram.dam", "");
+                form = new MainForm();
+                BaseCharactor.BaseInitialize();
+                form.LoadKeyConfig();
+                form.InitializeDirect3D();
+                form.CreateInputDevice();
+                form.InitializeResource("");
+                form.InitializeScene();
+                form.Show();
+            }
+            else
+            {
+                MainForm.actors.Clear();
+                MainForm.isForm = true;
+                MainForm.isSecret = false;
+                Set(typeof(MainForm), "scene", SCENE.タイトルシーン);
+                Set(typeof(MainForm), "nowScene", null);
+                Set(typeof(MainForm), "beforeScene", null);
+                for (int i = 0; i < 4; i++) MainForm.playerList[i].Controller = MainForm.tempController[i];
+                form.InitializeScene();
+            }
+            return form;
+        }
+
+        public static object Scene { get { return Get(typeof(MainForm), "nowScene"); } }
+
+        public static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                form.MainLoop();
+                Application.DoEvents();
+            }
+        }
+
+        /// <summary>A key of Key.cfg held for one frame, then let go for one.</summary>
+        public static void Press(params Keys[] keys)
+        {
+            foreach (Keys k in keys)
+            {
+                Invoke(form, "OnKeyDown", new KeyEventArgs(k));
+                Frames(1);
+                Invoke(form, "OnKeyUp", new KeyEventArgs(k));
+                Frames(1);
+            }
+        }
+
+        public static void Hold(Keys k, bool down)
+        {
+            Invoke(form, down ? "OnKeyDown" : "OnKeyUp", new KeyEventArgs(k));
+        }
+
+        public static object Get(object o, string name)
+        {
+            Type t = o as Type ?? o.GetType();
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any);
+                if (f != null) return f.GetValue(o is Type ? null : o);
+                PropertyInfo p = t.GetProperty(name, Any);
+                if (p != null) return p.GetValue(o is Type ? null : o);
+            }
+            throw new MissingMemberException(name);
+        }
+
+        public static void Set(object o, string name, object value)
+        {
+            Type t = o as Type ?? o.GetType();
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any);
+                if (f != null) { f.SetValue(o is Type ? null : o, value); return; }
+            }
+            throw new MissingMemberException(name);
+        }
+
+        public static object Invoke(object o, string name, params object[] args)
+        {
+            Type t = o as Type ?? o.GetType();
+            for (; t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(name, Any);
+                if (m != null) return m.Invoke(o is Type ? null : o, args);
+            }
+            throw new MissingMethodException(name);
+        }
+
+        public static string State(object scene) { return Get(scene, "state").ToString(); }
+    }
+}

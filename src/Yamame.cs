@@ -34,7 +34,7 @@ namespace AltaZa
             else
             {
                 canControll = false;
-                if (actionTime == 0)
+                if (actionTime == 0 && y.IsDead())
                 {
                     MainForm.SetOfSound("shot1");
                     // The same skill object is re-initialised on each use, so only one instance is

@@ -45,6 +45,7 @@ namespace AltaZa.Tests
                 MainForm.actors.Clear();
                 MainForm.isForm = true;
                 MainForm.isSecret = false;
+                Set(typeof(SceneOfTitle), "isEndTitle", false);
                 Set(typeof(MainForm), "scene", SCENE.タイトルシーン);
                 Set(typeof(MainForm), "nowScene", null);
                 Set(typeof(MainForm), "beforeScene", null);
@@ -52,6 +53,24 @@ namespace AltaZa.Tests
                 form.InitializeScene();
             }
             return form;
+        }
+
+        /// <summary>A new title with the logo skipped and "press start" passed: the menu.</summary>
+        public static object Menu()
+        {
+            Title();
+            Press(A, A);
+            return Scene;
+        }
+
+        /// <summary>One pass of MainLoop's input and scene, without the Close that follows a quit.</summary>
+        public static void Step(Keys k)
+        {
+            Hold(k, true);
+            Invoke(form, "KeyContents");
+            ((SceneOfBase)Scene).Loop();
+            Hold(k, false);
+            Invoke(form, "KeyContents");
         }
 
         public static object Scene { get { return Get(typeof(MainForm), "nowScene"); } }

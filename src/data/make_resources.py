@@ -37,7 +37,8 @@ TEXTURES = (
         ('amulet', 192, 192), ('zayaku', 32, 32), ('myon', 32, 256), ('wave', 32, 32), ('onbasira', 792, 64),
         ('unzan', 64, 64), ('meat', 32, 32), ('fire', 64, 16), ('bomb', 880, 80), ('sanaebomb', 224, 32),
         ('ddd', 64, 64), ('mf', 512, 256), ('wara', 160, 256), ('dead', 1600, 160), ('thunder', 96, 128),
-        ('press', 64, 80), ('yuyuko', 512, 64), ('remilia', 24, 32), ('sanaFloat', 192, 32), ('blood', 128, 32)]]
+        ('press', 64, 80), ('yuyuko', 512, 64), ('remilia', 24, 32), ('sanaFloat', 192, 32), ('blood', 128, 32), ('byakuren', 704, 64),
+        ('yamamenet', 32, 32)]]
 )
 BLACK = ('black', 'blackBoard')
 SOUNDS = ('amulet arm attackHeavy attackLight ayaShutter ayaSkill blast caution change chibi chibidead circle '

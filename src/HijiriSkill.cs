@@ -1,10 +1,9 @@
-using System;
 using Microsoft.DirectX;
 
 namespace AltaZa
 {
     /// <summary>
-    /// 聖の空中ダッシュ。向いている方へ聖ごと飛び、押している方向キーの方へ1フレーム8度まで曲がる。
+    /// 聖の空中ダッシュ。向いている方へ聖ごと飛ぶ。
     /// 飛んでいる間は IsAir なので穴の上も越えられる。使い回すので Init で飛び出す。
     /// </summary>
     class HijiriSkill : Attack
@@ -51,20 +50,6 @@ namespace AltaZa
             {
                 Death();
                 return;
-            }
-            GameController gc = parent.Parent.Controller;
-            Vector2 key = Vector2.Empty;
-            if (gc.IsPush(gc.Left)) key.X--;
-            if (gc.IsPush(gc.Right)) key.X++;
-            if (gc.IsPush(gc.Up)) key.Y--;
-            if (gc.IsPush(gc.Down)) key.Y++;
-            if (key != Vector2.Empty)
-            {
-                // 近い回りで曲がる
-                int d = (int)Math.Round(MyMath.PolarTheta(Vector2.Empty, key)) - _direction;
-                if (d > 180) d -= 360;
-                else if (d < -180) d += 360;
-                _direction = (short)((_direction + Math.Max(-8, Math.Min(8, d)) + 360) % 360);
             }
             parent.Direction = _direction;
             _v = Poler(_direction, _speed);

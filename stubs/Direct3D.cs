@@ -283,8 +283,8 @@ namespace Microsoft.DirectX.Direct3D
             using (ImageAttributes attributes = new ImageAttributes())
             {
                 attributes.SetColorMatrix(tint);
-                PointF[] corners = { dest.Location, new PointF(dest.Right, dest.Top), new PointF(dest.Left, dest.Bottom) };
-                device.Canvas.DrawImage(texture.Image, corners, src, GraphicsUnit.Pixel, attributes);
+                device.Canvas.DrawImage(texture.Image, Rectangle.Round(dest), src.X, src.Y, src.Width, src.Height,
+                    GraphicsUnit.Pixel, attributes);
             }
         }
 

@@ -7,8 +7,8 @@ namespace AltaZa
     using Microsoft.DirectX.Direct3D;
 
     /// <summary>
-    /// Title scene. It fades a logo in and out, waits for a start press, then offers start, options
-    /// and quit. A nested Option menu takes over input and drawing while it is open.
+    /// Title scene. It fades a logo in and out, waits for a start press, then offers start, options,
+    /// quit and single mode. A nested Option menu takes over input and drawing while it is open.
     /// </summary>
     internal class SceneOfTitle : SceneOfBase
     {
@@ -29,6 +29,7 @@ namespace AltaZa
             content[0] = new Button("word", new Rectangle(0, 40, 200, 40), new Vector2(320, 280), 0);
             content[1] = new Button("word", new Rectangle(200, 80, 200, 40), new Vector2(320, 320), 0);
             content[2] = new Button("word", new Rectangle(200, 120, 200, 40), new Vector2(320, 360), 0);
+            content[3] = new Button("word", new Rectangle(200, 160, 200, 40), new Vector2(320, 400), 0);
             this.blackAlpha = 0xff;
             this.blackBoard = new MyTexture();
             this.blackBoard.name = "blackBoard";
@@ -193,7 +194,7 @@ namespace AltaZa
                 switch (this.keyState)
                 {
                     // The cursor sound plays in any state. The cursor itself moves only in
-                    // ContentSelect and is clamped to 0..2 rather than wrapping.
+                    // ContentSelect and is clamped to 0..3 rather than wrapping.
                     case KEYSTATE.Up:
                         MainForm.SetOfSound("cursor3");
                         if (this.state == STATE.ContentSelect && this.curNo > 0)
@@ -226,6 +227,11 @@ namespace AltaZa
                                     // Clearing this flag is all the quit item does from this
                                     // scene.
                                     MainForm.isForm = false;
+                                    break;
+
+                                case 3:
+                                    this.bgm.Stop();
+                                    MainForm.SetScene(SCENE.シングルキャラクタ選択シーン);
                                     break;
                             }
                         }
@@ -295,7 +301,7 @@ namespace AltaZa
         }
         
         private Button pleaseStartKey;
-        private Button[] content = new Button[3];
+        private Button[] content = new Button[4];
         private int[] keyArray = new int[10];
         private int curNo;
         private KEYSTATE keyState;

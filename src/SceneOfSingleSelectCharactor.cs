@@ -47,7 +47,7 @@ namespace AltaZa
         public SceneOfSingleSelectCharactor( MainForm p )
             : base( p )
         {
-            myScene = SCENE.キャラクター選択シーン;
+            myScene = SCENE.シングルキャラクタ選択シーン;
             bgm = new BGM( @"./resource/select.mp3", 10000, 0, true);
 
             bg = new MyTexture();
@@ -252,7 +252,7 @@ namespace AltaZa
                     // The backup is taken before the scene change so the icons can be restored
                     // when this screen is shown again.
                     DataBackUp();
-                    state = STATE.Stanby;
+                    state = STATE.Stay;
                     MainForm.SetScene( SCENE.タイトルシーン );
                     bgm.Stop();
                     break;

@@ -570,6 +570,7 @@ namespace AltaZa
                 else if (gc.IsPress(gc.D))
                 {
                     MainForm.SetScene(SCENE.タイトルシーン);
+                    SceneOfSingleMode.bgm.Stop();
                 }
             }
             public void Update()

@@ -8,11 +8,8 @@ using Xunit;
 namespace AltaZa.Tests
 {
     /// <summary>The single mode, joined to the title's fourth menu item.</summary>
-    public class SingleModeTests : IDisposable
+    public class SingleModeTests
     {
-        /// <summary>Skipping the logo is kept in a static; the next test's title starts with the logo again.</summary>
-        public void Dispose() { Game.Set(typeof(SceneOfTitle), "isEndTitle", false); }
-
         /// <summary>From a new title, moves the menu cursor to item n and pushes it.</summary>
         static void Menu(int n)
         {

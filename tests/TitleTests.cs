@@ -41,7 +41,7 @@ namespace AltaZa.Tests
             Assert.IsType<SceneOfSelectCharactor>(Game.Scene);
 
             Game.Menu();
-            Game.Press(Game.Down, Game.Down, Game.Down);
+            Game.Press(Game.Down, Game.Down);
             Assert.Equal(2, Game.Get(Game.Scene, "curNo"));
             Game.Step(Game.A);
             Assert.False(MainForm.isForm);

@@ -73,6 +73,48 @@ namespace AltaZa.Tests
             Invoke(form, "KeyContents");
         }
 
+        /// <summary>
+        /// A versus match as the select hands it on: player 1 (red) against player 2 (blue) on the
+        /// ice stage, START cut short, without the item boxes that lie at random places. Returns the
+        /// match's GameSystem.
+        /// </summary>
+        public static object Match(string a, string b, bool hp = false)
+        {
+            Title();
+            for (int i = 0; i < 4; i++)
+            {
+                Player p = MainForm.playerList[i];
+                p.IsJoin = i < 2;
+                p.CharaName = i == 0 ? a : b;
+                p.Team = i == 0 ? TEAM.Red : TEAM.Blue;
+            }
+            SceneOfMain.SetParameter(3, 0, 0, hp, false);
+            MainForm.SetScene(SCENE.メインシーン);
+            form.InitializeScene();
+            object gs = Get(Scene, "gs");
+            SetEnum(gs, "state", "Playing");
+            Frames(5);
+            MainForm.actors.RemoveAll(x => x is Box);
+            return gs;
+        }
+
+        public static Charctor Fighter(int player) { return MainForm.playerList[player].Target; }
+
+        /// <summary>Puts a fighter at (x, y) facing direction (0 up, 90 right).</summary>
+        public static void Place(Charctor c, float x, float y, short direction)
+        {
+            c.Position = new Microsoft.DirectX.Vector2(x, y);
+            c.Direction = direction;
+        }
+
+        public static void SetEnum(object o, string name, string value)
+        {
+            Type t = o.GetType();
+            FieldInfo f = null;
+            for (; f == null; t = t.BaseType) f = t.GetField(name, Any);
+            f.SetValue(o, Enum.Parse(f.FieldType, value));
+        }
+
         public static object Scene { get { return Get(typeof(MainForm), "nowScene"); } }
 
         public static void Frames(int n)

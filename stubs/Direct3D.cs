@@ -242,6 +242,7 @@ namespace Microsoft.DirectX.Direct3D
             Rectangle src = srcRect.IsEmpty ? new Rectangle(Point.Empty, texture.Image.Size) : srcRect;
             float sx = size.IsEmpty ? 1f : size.Width / src.Width;
             float sy = size.IsEmpty ? 1f : size.Height / src.Height;
+            if (src.Width == 0 || src.Height == 0 || sx == 0 || sy == 0) return; // nothing to paint, as in Direct3D
             Graphics g = device.Canvas;
             GraphicsState state = g.Save();
             g.TranslateTransform(position.X, position.Y);

@@ -281,11 +281,16 @@ namespace Microsoft.DirectX.Direct3D
             tint.Matrix11 = color.G / 255f;
             tint.Matrix22 = color.B / 255f;
             tint.Matrix33 = color.A / 255f;
+            // The tint is applied to a copy of the source area only: a tinted draw of the whole
+            // texture costs milliseconds on GDI+, too slow for scenes of many small sprites.
+            using (Bitmap part = new Bitmap(src.Width, src.Height, PixelFormat.Format32bppArgb))
             using (ImageAttributes attributes = new ImageAttributes())
             {
+                using (Graphics g = Graphics.FromImage(part))
+                    g.DrawImage(texture.Image, new Rectangle(0, 0, src.Width, src.Height), src, GraphicsUnit.Pixel);
                 attributes.SetColorMatrix(tint);
                 PointF[] corners = { dest.Location, new PointF(dest.Right, dest.Top), new PointF(dest.Left, dest.Bottom) };
-                device.Canvas.DrawImage(texture.Image, corners, src, GraphicsUnit.Pixel, attributes);
+                device.Canvas.DrawImage(part, corners, new Rectangle(0, 0, src.Width, src.Height), GraphicsUnit.Pixel, attributes);
             }
         }
 

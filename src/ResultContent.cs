@@ -310,7 +310,7 @@ namespace AltaZa
                 else
                 {
                     sd = new ScoreData();
-                    sd.SetScore(player.Target.CharaName, 0, 0);
+                    sd.SetScore(player.CharaName, 0, 0);
                     sd.AddPlayCount();
                     if (player.WinCount >= this.endWinCount)
                     {

@@ -289,8 +289,7 @@ namespace Microsoft.DirectX.Direct3D
                 using (Graphics g = Graphics.FromImage(part))
                     g.DrawImage(texture.Image, new Rectangle(0, 0, src.Width, src.Height), src, GraphicsUnit.Pixel);
                 attributes.SetColorMatrix(tint);
-                PointF[] corners = { dest.Location, new PointF(dest.Right, dest.Top), new PointF(dest.Left, dest.Bottom) };
-                device.Canvas.DrawImage(part, corners, new Rectangle(0, 0, src.Width, src.Height), GraphicsUnit.Pixel, attributes);
+                device.Canvas.DrawImage(part, Rectangle.Round(dest), 0, 0, src.Width, src.Height, GraphicsUnit.Pixel, attributes);
             }
         }
 

@@ -242,7 +242,7 @@ namespace Microsoft.DirectX.Direct3D
             Rectangle src = srcRect.IsEmpty ? new Rectangle(Point.Empty, texture.Image.Size) : srcRect;
             float sx = size.IsEmpty ? 1f : size.Width / src.Width;
             float sy = size.IsEmpty ? 1f : size.Height / src.Height;
-            if (src.Width == 0 || src.Height == 0 || sx == 0f || sy == 0f) return; // nothing to paint
+            if (src.Width == 0 || src.Height == 0 || sx == 0 || sy == 0) return; // nothing to paint, as in Direct3D
             Graphics g = device.Canvas;
             GraphicsState state = g.Save();
             g.TranslateTransform(position.X, position.Y);
@@ -281,11 +281,15 @@ namespace Microsoft.DirectX.Direct3D
             tint.Matrix11 = color.G / 255f;
             tint.Matrix22 = color.B / 255f;
             tint.Matrix33 = color.A / 255f;
+            // The tint is applied to a copy of the source area only: a tinted draw of the whole
+            // texture costs milliseconds on GDI+, too slow for scenes of many small sprites.
+            using (Bitmap part = new Bitmap(src.Width, src.Height, PixelFormat.Format32bppArgb))
             using (ImageAttributes attributes = new ImageAttributes())
             {
+                using (Graphics g = Graphics.FromImage(part))
+                    g.DrawImage(texture.Image, new Rectangle(0, 0, src.Width, src.Height), src, GraphicsUnit.Pixel);
                 attributes.SetColorMatrix(tint);
-                device.Canvas.DrawImage(texture.Image, Rectangle.Round(dest), src.X, src.Y, src.Width, src.Height,
-                    GraphicsUnit.Pixel, attributes);
+                device.Canvas.DrawImage(part, Rectangle.Round(dest), 0, 0, src.Width, src.Height, GraphicsUnit.Pixel, attributes);
             }
         }
 

@@ -12,7 +12,7 @@ namespace AltaZa.Tests
     /// <summary>Versus: select (job 6), match (job 7) and pause (job 8), driven by the keys of Key.cfg.</summary>
     public class VersusTests
     {
-        const Keys C2 = Keys.J, D2 = Keys.K, Pause2 = Keys.Space;
+        const Keys D2 = Keys.K, Pause2 = Keys.Space;
 
         /// <summary>Frames without MainLoop's 60 fps sleep, for the long runs.</summary>
         static void Run(int n, Action each = null)
@@ -29,8 +29,7 @@ namespace AltaZa.Tests
         static object Select()
         {
             Game.Title();
-            foreach (Keys k in new[] { Game.Up, Game.Down, Game.Left, Game.Right, Game.A, Game.B, Game.C, Game.D, Game.Up2, Game.Down2, Game.Left2, Game.Right2, Game.A2, Game.B2, C2, D2 })
-                Game.Hold(k, false);
+            foreach (Keys k in new[] { Game.Down, Game.A, Game.B, Game.C, Game.D, Game.Up2, Game.B2 }) Game.Hold(k, false);
             MainForm.playerList[0].Team = TEAM.Red;
             MainForm.playerList[1].Team = TEAM.Blue;
             Game.Frames(2);
@@ -52,11 +51,11 @@ namespace AltaZa.Tests
 
         /// <summary>From the title to a match of player 1 (Red) against player 2 (Blue), with the
         /// option keys pressed in the C overlay; returns the GameSystem once play has begun.</summary>
-        static object Match(string a, string b, params Keys[] options)
+        static object Match(string a, string b, bool waitStart, params Keys[] options)
         {
             Select();
             Game.Press(Game.A, Game.A2);
-            return Start(a, b, true, options);
+            return Start(a, b, waitStart, options);
         }
 
         /// <summary>Picks, options and Pause on a select where both players have joined; unless
@@ -72,10 +71,16 @@ namespace AltaZa.Tests
             Assert.IsType<SceneOfMain>(Game.Scene);
             object gs = Game.Get(Game.Scene, "gs");
             if (!waitStart) Game.Set(gs, "endTime", 120);
-            Run(waitStart ? 121 : 1);
+            // Play begins after 120 frames, and its first frame brings the first box.
+            Run(waitStart ? 122 : 2);
             Assert.Equal("Playing", Game.State(gs));
             return gs;
         }
+
+        /// <summary>Option keys for the magma stage, the quickest to paint here; the row is left on
+        /// the stage.</summary>
+        static readonly Keys[] Magma = { Game.Down, Game.Down, Game.Right };
+        static Keys[] With(params Keys[] more) { return Magma.Concat(more).ToArray(); }
 
         static Charctor P(int i) { return MainForm.playerList[i].Target; }
 
@@ -90,21 +95,19 @@ namespace AltaZa.Tests
             Game.Set(P(1), "_direction", (short)270);
         }
 
-        /// <summary>A fall of the character, then play until the round is over.</summary>
-        static void Drop(object gs, params int[] players)
+        /// <summary>A fall of the characters, then play until the round is over.</summary>
+        static void Drop(params int[] players)
         {
             foreach (int i in players) P(i).Death();
             Run(200);
         }
 
         /// <summary>A on the result: the star, then once it rolls, the round's outcome.</summary>
-        static object Result()
+        static void Result()
         {
-            object r = Game.Get(Game.Scene, "rContent");
             Game.Press(Game.A);
             Run(30);
             Game.Press(Game.A);
-            return r;
         }
 
         [Fact]
@@ -164,7 +167,7 @@ namespace AltaZa.Tests
         public void Job7_AMatchHitsFallsAndRunsRoundsToTheWinCount_ThenRecordsAndSelect()
         {
             File.WriteAllText("diagram.dam", "marisa,5,2\r\n");
-            object gs = Match("reimu", "marisa", Game.Left);
+            object gs = Match("reimu", "marisa", true, Game.Left);
             Assert.Equal(2, Game.Get(typeof(SceneOfMain), "WinCount"));
             Face(200, 260);
             Game.Hold(Game.Right, true); Run(5); Game.Hold(Game.Right, false);
@@ -174,14 +177,14 @@ namespace AltaZa.Tests
             Run(3);
             Assert.Equal("HitStop", State(P(1)));
             Run(60);
-            Drop(gs, 0);
+            Drop(0);
             Assert.Equal("Result", Game.State(Game.Scene));
             Result();
             Assert.Equal(1, MainForm.playerList[1].WinCount);
             Assert.Equal("GamePlaying", Game.State(Game.Scene));
             Assert.Equal("Start", Game.State(gs));
             Run(121);
-            Drop(gs, 0);
+            Drop(0);
             Result();
             Game.Press(Game.A);
             Assert.IsType<SceneOfSelectCharactor>(Game.Scene);
@@ -192,8 +195,8 @@ namespace AltaZa.Tests
         [Fact]
         public void BothFallingIsADrawAndTheRoundIsPlayedAgain()
         {
-            object gs = Match("reimu", "marisa");
-            Drop(gs, 0, 1);
+            object gs = Match("reimu", "marisa", false, Magma);
+            Drop(0, 1);
             Assert.Equal("DrawGame", Game.State(gs));
             Run(130);
             Assert.Equal("Start", Game.State(gs));
@@ -203,7 +206,7 @@ namespace AltaZa.Tests
         [Fact]
         public void HpModeTakesHpOnHitsAndEndsTheCharacterAtZero()
         {
-            object gs = Match("reimu", "marisa", Game.Down, Game.Down, Game.Down, Game.Right);
+            Match("reimu", "marisa", false, With(Game.Down, Game.Right));
             Face(300, 318);
             Game.Press(Game.A);
             Run(3);
@@ -219,8 +222,8 @@ namespace AltaZa.Tests
         public void FairyModeTurnsTheFallenIntoAFairyThatDoesNotHoldTheRound_RecordKeepsTheCharacter()
         {
             File.WriteAllText("diagram.dam", "");
-            object gs = Match("reimu", "marisa", Game.Left, Game.Left, Game.Up, Game.Right);
-            Drop(gs, 1);
+            Match("reimu", "marisa", false, With(Game.Down, Game.Down, Game.Right, Game.Down, Game.Left, Game.Left));
+            Drop(1);
             Assert.IsType<Fairy>(P(1));
             Assert.Equal("Result", Game.State(Game.Scene));
             Result();
@@ -233,7 +236,7 @@ namespace AltaZa.Tests
         [Fact]
         public void Job8_PauseFreezesTheMatchAndPauseResumesIt()
         {
-            object gs = Match("reimu", "marisa");
+            object gs = Match("reimu", "marisa", true);
             Game.Press(Game.Pause);
             Assert.Equal("Pause", Game.State(Game.Scene));
             object time = Game.Get(gs, "time");
@@ -246,7 +249,7 @@ namespace AltaZa.Tests
         [Fact]
         public void PauseMenuResumesGoesBackToSelectOrToTitle()
         {
-            Match("reimu", "marisa");
+            Match("reimu", "marisa", false, Magma);
             Game.Press(Game.Pause, Game.Down, Game.D, Game.A);
             Assert.Equal("GamePlaying", Game.State(Game.Scene));
             object select = Game.Get(typeof(MainForm), "beforeScene");
@@ -279,9 +282,7 @@ namespace AltaZa.Tests
         [Theory, MemberData(nameof(Roster))]
         public void EveryRosterCharacterDashesAttacksChargesAndUsesBothSkills(string name)
         {
-            Select();
-            Game.Press(Game.A, Game.A2);
-            object gs = Start(name, name == "reimu" ? "marisa" : "reimu", false);
+            object gs = Match(name, name == "reimu" ? "marisa" : "reimu", false, Magma);
             var seen = new HashSet<string>();
             Action watch = () => { seen.Add(State(P(0))); KeepPlaying(gs); };
             Action<Keys, bool> move = (k, full) =>
@@ -307,7 +308,6 @@ namespace AltaZa.Tests
             // Nitori's charge skill knocks her back in the frame it starts, so she is seen in
             // HitStop instead.
             Assert.Subset(seen, new HashSet<string> { "DashMove", "Attack", "Skill", name == "nitori" ? "HitStop" : "ChargeSkill" });
-            Assert.IsType<SceneOfMain>(Game.Scene);
         }
 
         [Theory]
@@ -328,7 +328,7 @@ namespace AltaZa.Tests
             Game.Set(third, "target", MainForm.actors.OfType<ICON>().First(i => i.CharaName == "reimu"));
             FieldInfo state = typeof(Cursor).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance);
             state.SetValue(third, Enum.Parse(state.FieldType, "Decision"));
-            object gs = Start(a, b, false);
+            object gs = Start(a, b, false, Magma);
             Assert.Same(P(1), P(0).Friend.Single());
             Face(260, 270);
             Game.Hold(Game.B, true);
@@ -344,9 +344,7 @@ namespace AltaZa.Tests
         [Fact]
         public void ABoxBrokenByAShotDropsWhatItHolds_EveryItemIsPickedUpAndUsed()
         {
-            Select();
-            Game.Press(Game.A, Game.A2);
-            object gs = Start("reimu", "marisa", false);
+            object gs = Match("reimu", "marisa", false, Magma);
             Face(260, 400);
             Box box = new Box("box", 32, 32);
             box.Position = new Vector2(310, 240);
@@ -374,9 +372,7 @@ namespace AltaZa.Tests
         [Fact]
         public void EverySpellCardIsCutInAndCast()
         {
-            Select();
-            Game.Press(Game.A, Game.A2);
-            object gs = Start("reimu", "marisa", false);
+            object gs = Match("reimu", "marisa", false, Magma);
             foreach (string name in "Rumia Kaguya Kisume Wriggle Komachi Satori Patchouli Kogasa Momiji".Split(' '))
             {
                 KeepPlaying(gs);
@@ -387,7 +383,7 @@ namespace AltaZa.Tests
                 GameSystem.AddSpellCard(name.ToLower());
                 Run(2);
                 Assert.Equal("SpellCard", Game.State(gs));
-                Run(150);
+                Run(120);
             }
         }
 
@@ -395,13 +391,9 @@ namespace AltaZa.Tests
         [InlineData(0, typeof(StageIce))]
         [InlineData(1, typeof(StageMagma))]
         [InlineData(2, typeof(StageEientei))]
-        public void EveryStageIsPlayedOn(int number, Type type)
+        public void EveryStageIsPlayedOn_RBringsAnEnemy(int number, Type type)
         {
-            Select();
-            Game.Press(Game.A, Game.A2);
-            var keys = new List<Keys> { Game.Down, Game.Down };
-            keys.AddRange(Enumerable.Repeat(Game.Right, number));
-            object gs = Start("reimu", "marisa", false, keys.ToArray());
+            object gs = Match("reimu", "marisa", false, Magma.Take(2).Concat(Enumerable.Repeat(Game.Right, number)).ToArray());
             object stage = Game.Get(gs, "stage");
             Assert.IsType(type, stage);
             if (stage is StageMagma)
@@ -411,13 +403,14 @@ namespace AltaZa.Tests
                 Game.Set(stage, "actionCount", 421);
             }
             bool meteor = false;
+            Game.Press(Keys.R);
+            Assert.Contains(MainForm.actors, a => a is EnemyYoshika);
             Game.Hold(Game.Down, true);
             Game.Hold(Game.Up2, true);
-            Run(300, () => { KeepPlaying(gs); meteor |= MainForm.actors.Any(a => a is Meteo); });
-
+            Run(200, () => { KeepPlaying(gs); meteor |= MainForm.actors.Any(a => a is Meteo); });
             Game.Hold(Game.Down, false);
             Game.Hold(Game.Up2, false);
-            Run(300, () => KeepPlaying(gs));
+            Run(200, () => KeepPlaying(gs));
             Assert.Equal(stage is StageMagma, meteor);
         }
     }

@@ -164,14 +164,25 @@ namespace AltaZa.Tests
         }
 
         [Fact]
-        public void Job7_AMatchHitsFallsAndRunsRoundsToTheWinCount_ThenRecordsAndSelect()
+        public void Job7_AMatchMovesHitsFallsAndRunsRoundsToTheWinCount_ThenRecordsAndSelect()
         {
-            File.WriteAllText("diagram.dam", "marisa,5,2\r\n");
             object gs = Match("reimu", "marisa", true, Game.Left);
+            File.WriteAllText("diagram.dam", "marisa,5,2\r\n");
             Assert.Equal(2, Game.Get(typeof(SceneOfMain), "WinCount"));
-            Face(200, 260);
-            Game.Hold(Game.Right, true); Run(5); Game.Hold(Game.Right, false);
-            Assert.True(P(0).PositionX > 200);
+            Face(200, 400);
+            Game.Hold(Game.Right, true);
+            Run(3);
+            Assert.Equal("Move", State(P(0)));
+            foreach (Keys k in new[] { Game.D, Game.A })
+            {
+                Game.Hold(k, true);
+                Run(3);
+                Assert.Equal(k == Game.D ? "DashMove" : "ChargeMove", State(P(0)));
+                Game.Hold(k, false);
+            }
+            Game.Hold(Game.Right, false);
+            Assert.InRange(P(0).PositionX, 215, 260);
+            Run(20);
             Face(300, 318);
             Game.Press(Game.A);
             Run(3);
@@ -221,8 +232,8 @@ namespace AltaZa.Tests
         [Fact]
         public void FairyModeTurnsTheFallenIntoAFairyThatDoesNotHoldTheRound_RecordKeepsTheCharacter()
         {
-            File.WriteAllText("diagram.dam", "");
             Match("reimu", "marisa", false, With(Game.Down, Game.Down, Game.Right, Game.Down, Game.Left, Game.Left));
+            File.WriteAllText("diagram.dam", "");
             Drop(1);
             Assert.IsType<Fairy>(P(1));
             Assert.Equal("Result", Game.State(Game.Scene));

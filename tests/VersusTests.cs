@@ -10,8 +10,11 @@ using Xunit;
 namespace AltaZa.Tests
 {
     /// <summary>Versus: select (job 6), match (job 7) and pause (job 8), driven by the keys of Key.cfg.</summary>
-    public class VersusTests
+    public class VersusTests : IDisposable
     {
+        /// <summary>The next test's title shows its logo again, as at the program's start.</summary>
+        public void Dispose() { Game.Set(typeof(SceneOfTitle), "isEndTitle", false); }
+
         const Keys D2 = Keys.K, Pause2 = Keys.Space;
 
         /// <summary>Frames without MainLoop's 60 fps sleep, for the long runs.</summary>

@@ -117,10 +117,12 @@ namespace AltaZa.Tests
 
         public static object Scene { get { return Get(typeof(MainForm), "nowScene"); } }
 
+        /// <summary>Frames of MainLoop, without its sleep to 60 frames a second.</summary>
         public static void Frames(int n)
         {
             for (int i = 0; i < n; i++)
             {
+                Set(form, "before", Environment.TickCount - 100000);
                 form.MainLoop();
                 Application.DoEvents();
             }

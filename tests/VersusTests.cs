@@ -10,19 +10,14 @@ using Xunit;
 namespace AltaZa.Tests
 {
     /// <summary>Versus: select (job 6), match (job 7) and pause (job 8), driven by the keys of Key.cfg.</summary>
-    public class VersusTests : IDisposable
+    public class VersusTests
     {
-        /// <summary>The next test's title shows its logo again, as at the program's start.</summary>
-        public void Dispose() { Game.Set(typeof(SceneOfTitle), "isEndTitle", false); }
-
         const Keys D2 = Keys.K, Pause2 = Keys.Space;
 
-        /// <summary>Frames without MainLoop's 60 fps sleep, for the long runs.</summary>
         static void Run(int n, Action each = null)
         {
             for (int i = 0; i < n; i++)
             {
-                Game.Set(Game.Form, "before", Environment.TickCount - 100000);
                 Game.Frames(1);
                 each?.Invoke();
             }

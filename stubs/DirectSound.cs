@@ -20,7 +20,6 @@ namespace Microsoft.DirectX.DirectSound
     {
         private int position;
         public int Volume;
-        public bool Playing { get; private set; }
 
         /// <summary>Reads a RIFF WAVE stream; anything else is refused as DirectSound refuses it.</summary>
         public SecondaryBuffer(Stream stream, Device device)
@@ -33,7 +32,7 @@ namespace Microsoft.DirectX.DirectSound
 
         public int PlayPosition { get { return position; } }
         public void SetCurrentPosition(int newPosition) { position = newPosition; }
-        public void Play(int priority, BufferPlayFlags flags) { Playing = true; }
-        public void Stop() { Playing = false; }
+        public void Play(int priority, BufferPlayFlags flags) { }
+        public void Stop() { }
     }
 }

@@ -30,14 +30,12 @@ namespace Microsoft.DirectX
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
         public static Vector2 operator *(Vector2 v, float s) { return Multiply(v, s); }
         public static Vector2 operator *(float s, Vector2 v) { return Multiply(v, s); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
         public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
         public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() << 1); }
-        public override string ToString() { return X + ", " + Y; }
     }
 
     public struct Vector3
@@ -50,7 +48,6 @@ namespace Microsoft.DirectX
 
         public static Vector3 Empty { get { return new Vector3(); } }
 
-        public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z); }
         public static float Dot(Vector3 a, Vector3 b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {

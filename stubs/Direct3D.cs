@@ -157,24 +157,18 @@ namespace Microsoft.DirectX.Direct3D
         }
     }
 
-    public class Texture : IDisposable
+    public class Texture
     {
         internal readonly Bitmap Image;
-        private bool disposed;
 
         internal Texture(Bitmap image) { Image = image; }
 
-        public bool Disposed { get { return disposed; } }
+        /// <summary>Nothing here releases a texture.</summary>
+        public bool Disposed { get { return false; } }
 
         public static Texture FromBitmap(Device device, Bitmap image, Usage usage, Pool pool)
         {
             return new Texture(new Bitmap(image));
-        }
-
-        public void Dispose()
-        {
-            disposed = true;
-            Image.Dispose();
         }
     }
 

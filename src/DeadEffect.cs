@@ -10,17 +10,27 @@ namespace AltaZa
     /// </summary>
     class DeadEffect : BaseCharactor
     {
-        const int FRAME = 10;
+        readonly int frames;
+        readonly int interval;
 
         public DeadEffect(Vector2 pos, bool isReborn)
+            : this("dead", 160, 10, 3, pos)
+        {
+            animationFrameMax = isReborn ? frames * 2 : frames;
+        }
+
+        /// <summary>A strip of square frames of an object sheet, one every interval frames.</summary>
+        protected DeadEffect(string name, int size, int frames, int interval, Vector2 pos)
         {
             t = new MyTexture();
-            t.name = "dead";
+            t.name = name;
             MainForm.SearchOfTexture(ref t, "object");
-            imageWitdh = 160;
-            imageHeight = 160;
+            imageWitdh = size;
+            imageHeight = size;
             _rect = new Rectangle(0, 0, imageWitdh, imageHeight);
-            animationFrameMax = isReborn ? FRAME * 2 : FRAME;
+            this.frames = frames;
+            this.interval = interval;
+            animationFrameMax = frames;
             _position = pos;
             _flag = true;
             _drawFlag = true;
@@ -32,7 +42,7 @@ namespace AltaZa
         public override void Update()
         {
             ++frameCount;
-            if (frameCount % 3 == 0)
+            if (frameCount % interval == 0)
             {
                 ++animationFrame;
                 if (animationFrame >= animationFrameMax)
@@ -42,7 +52,7 @@ namespace AltaZa
                 else
                 {
                     // Past the last frame the strip runs back towards frame 0.
-                    _rect.X = imageWitdh * (animationFrame < FRAME ? animationFrame : FRAME * 2 - 1 - animationFrame);
+                    _rect.X = imageWitdh * (animationFrame < frames ? animationFrame : frames * 2 - 1 - animationFrame);
                 }
             }
         }

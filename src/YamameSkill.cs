@@ -60,9 +60,7 @@ namespace AltaZa
         void Move()
         {
             _position += _v;
-            time--;
-            if (time < 0)
-                state = STATE.Dead;
+            Catch();
         }
 
         void Catch()

@@ -49,11 +49,6 @@ namespace AltaZa.Tests
             return gs;
         }
 
-        static void SetState(object o, string s)
-        {
-            Game.Set(o, "state", Enum.Parse(Game.Get(o, "state").GetType(), s));
-        }
-
         [Fact]
         public void TitleItemLeadsThroughSelectAndEyeCatchToAStageWhereBossAndPlayersHitEachOther()
         {
@@ -138,7 +133,7 @@ namespace AltaZa.Tests
             Assert.NotSame(gs, retry);
             Assert.Equal(3, Game.Get(Game.Get(retry, "m_pManager"), "m_lifePoint"));
 
-            SetState(Game.Scene, "Lose");
+            Game.SetEnum(Game.Scene, "state", "Lose");
             Game.Press(Game.D);
             Assert.IsType<SceneOfTitle>(Game.Scene);
             Assert.False(Playing(SceneOfSingleMode.bgm));
@@ -161,7 +156,7 @@ namespace AltaZa.Tests
             Assert.Equal("EyeCatch", Game.State(Game.Scene));
             Assert.NotSame(gs, Game.Get(Game.Scene, "gs"));
 
-            SetState(Game.Scene, "GamePlaying");
+            Game.SetEnum(Game.Scene, "state", "GamePlaying");
             Game.Press(Game.Pause, Game.Down, Game.Down, Game.A);
             Assert.IsType<SceneOfTitle>(Game.Scene);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using Xunit;
@@ -80,17 +79,13 @@ namespace AltaZa.Tests
         static readonly Keys[] Magma = { Game.Down, Game.Down, Game.Right };
         static Keys[] With(params Keys[] more) { return Magma.Concat(more).ToArray(); }
 
-        static Charctor P(int i) { return MainForm.playerList[i].Target; }
-
-        static string State(object o) { return Game.Get(o, "state").ToString(); }
+        static Charctor P(int i) { return Game.Fighter(i); }
 
         static void Face(float x1, float x2)
         {
             MainForm.actors.RemoveAll(a => a is Box);
-            Game.Set(P(0), "_position", new Vector2(x1, 240));
-            Game.Set(P(1), "_position", new Vector2(x2, 240));
-            Game.Set(P(0), "_direction", (short)90);
-            Game.Set(P(1), "_direction", (short)270);
+            Game.Place(P(0), x1, 240, 90);
+            Game.Place(P(1), x2, 240, 270);
         }
 
         /// <summary>A fall of the characters, then play until the round is over.</summary>
@@ -170,12 +165,12 @@ namespace AltaZa.Tests
             Face(200, 400);
             Game.Hold(Game.Right, true);
             Run(3);
-            Assert.Equal("Move", State(P(0)));
+            Assert.Equal("Move", Game.State(P(0)));
             foreach (Keys k in new[] { Game.D, Game.A })
             {
                 Game.Hold(k, true);
                 Run(3);
-                Assert.Equal(k == Game.D ? "DashMove" : "ChargeMove", State(P(0)));
+                Assert.Equal(k == Game.D ? "DashMove" : "ChargeMove", Game.State(P(0)));
                 Game.Hold(k, false);
             }
             Game.Hold(Game.Right, false);
@@ -184,7 +179,7 @@ namespace AltaZa.Tests
             Face(300, 318);
             Game.Press(Game.A);
             Run(3);
-            Assert.Equal("HitStop", State(P(1)));
+            Assert.Equal("HitStop", Game.State(P(1)));
             Run(60);
             Drop(0);
             Assert.Equal("Result", Game.State(Game.Scene));
@@ -293,7 +288,7 @@ namespace AltaZa.Tests
         {
             object gs = Match(name, name == "reimu" ? "marisa" : "reimu", false, Magma);
             var seen = new HashSet<string>();
-            Action watch = () => { seen.Add(State(P(0))); KeepPlaying(gs); };
+            Action watch = () => { seen.Add(Game.State(P(0))); KeepPlaying(gs); };
             Action<Keys, bool> move = (k, full) =>
             {
                 Face(260, 320);
@@ -302,7 +297,7 @@ namespace AltaZa.Tests
                 if (full) Game.Set(P(0), "charge", 100f);
                 Run(1, watch);
                 Game.Hold(k, false);
-                for (int i = 0; i < 300 && !(P(0).Controll && State(P(0)) == "Stay"); i++) Run(1, watch);
+                for (int i = 0; i < 300 && !(P(0).Controll && Game.State(P(0)) == "Stay"); i++) Run(1, watch);
                 Run(5, watch);
             };
             Game.Hold(Game.D, true);
@@ -335,8 +330,7 @@ namespace AltaZa.Tests
             // Player 3 is on a game pad, and none is attached here: joined by hand, on Yellow.
             Cursor third = Cursors[2];
             Game.Set(third, "target", MainForm.actors.OfType<ICON>().First(i => i.CharaName == "reimu"));
-            FieldInfo state = typeof(Cursor).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance);
-            state.SetValue(third, Enum.Parse(state.FieldType, "Decision"));
+            Game.SetEnum(third, "state", "Decision");
             object gs = Start(a, b, false, Magma);
             Assert.Same(P(1), P(0).Friend.Single());
             Face(260, 270);
@@ -346,7 +340,7 @@ namespace AltaZa.Tests
             Game.Set(P(1), "charge", 100f);
             Game.Hold(Game.B, false);
             var seen = new HashSet<string>();
-            Run(200, () => seen.Add(Game.State(gs) + "," + State(P(0)) + "," + State(P(1))));
+            Run(200, () => seen.Add(Game.State(gs) + "," + Game.State(P(0)) + "," + Game.State(P(1))));
             Assert.Contains("UnisonAttack,UnisonAttack,UnisonAttack", seen);
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for Managed DirectX 1.1 (Microsoft.DirectX.DirectInput): only the types and members that
 // src/ calls, written from those callers. Not Microsoft's code and not an input device: the keyboard
-// follows the key events of the form it is bound to, and no game controller is ever attached.
+// follows the key messages of the program's message loop, and no game controller is ever attached.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -62,7 +62,7 @@ namespace Microsoft.DirectX.DirectInput
         }
     }
 
-    public class Device
+    public class Device : IMessageFilter
     {
         private static readonly Dictionary<Keys, int> codes = KeyCodes();
         private readonly bool[] down = new bool[256];
@@ -75,19 +75,27 @@ namespace Microsoft.DirectX.DirectInput
             if (guid != SystemGuid.Keyboard) throw new InputException();
         }
 
+        /// <summary>
+        /// The keyboard reads every key message the program's message loop sees, whatever window
+        /// it goes to (src/ asks for Background | NonExclusive), so a message box does not cut it off.
+        /// </summary>
         public void SetCooperativeLevel(Control window, CooperativeLevelFlags flags)
         {
-            window.PreviewKeyDown += (s, e) => e.IsInputKey = true;
-            window.KeyDown += (s, e) => SetKey(e.KeyCode, true);
-            window.KeyUp += (s, e) => SetKey(e.KeyCode, false);
+            Application.AddMessageFilter(this);
         }
 
-        private void SetKey(Keys key, bool isDown)
+        bool IMessageFilter.PreFilterMessage(ref Message m)
         {
+            // WM_KEYDOWN, WM_KEYUP, WM_SYSKEYDOWN, WM_SYSKEYUP; wParam is the virtual key.
             int code;
-            if (!codes.TryGetValue(key, out code)) return;
-            down[code] = isDown;
-            tapped[code] |= isDown;
+            if ((m.Msg == 0x100 || m.Msg == 0x101 || m.Msg == 0x104 || m.Msg == 0x105) &&
+                codes.TryGetValue((Keys)m.WParam.ToInt32(), out code))
+            {
+                bool isDown = m.Msg == 0x100 || m.Msg == 0x104;
+                down[code] = isDown;
+                tapped[code] |= isDown;
+            }
+            return false;
         }
 
         public void Acquire() { }

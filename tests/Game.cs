@@ -133,16 +133,18 @@ namespace AltaZa.Tests
         {
             foreach (Keys k in keys)
             {
-                Invoke(form, "OnKeyDown", new KeyEventArgs(k));
+                Hold(k, true);
                 Frames(1);
-                Invoke(form, "OnKeyUp", new KeyEventArgs(k));
+                Hold(k, false);
                 Frames(1);
             }
         }
 
+        /// <summary>A WM_KEYDOWN or WM_KEYUP of the form, through the program's message filters.</summary>
         public static void Hold(Keys k, bool down)
         {
-            Invoke(form, down ? "OnKeyDown" : "OnKeyUp", new KeyEventArgs(k));
+            Message m = Message.Create(form.Handle, down ? 0x100 : 0x101, (IntPtr)(int)k, IntPtr.Zero);
+            Application.FilterMessage(ref m);
         }
 
         public static object Get(object o, string name)

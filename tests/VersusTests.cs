@@ -275,7 +275,7 @@ namespace AltaZa.Tests
             Run(1);
         }
 
-        /// <summary>The select grid's characters but Hijiri, whose classes are pending.</summary>
+        /// <summary>The select grid's characters but Hijiri and Yamame, who have their own tests.</summary>
         public static IEnumerable<object[]> Roster()
         {
             return ("reimu marisa sakuya youmu alice udonge chirno tewi aya sanae meirin lety yuka minoriko nitori iku parsee " +

@@ -63,12 +63,12 @@ namespace AltaZa
         }
         public override void Init()
         {
-            // Takes the first m_playerCount entries of MainForm.playerList, so playerCount must
-            // not exceed that list's length or the copy throws.
+            // Takes, in player order, the first m_playerCount players of MainForm.playerList that
+            // picked in the single select (a decided cursor sets its player's IsJoin).
             players = new Player[m_playerCount];
-            for (int i = 0; i < m_playerCount; ++i)
+            for (int i = 0, j = 0; i < m_playerCount; ++j)
             {
-                players[i] = MainForm.playerList[i];
+                if (MainForm.playerList[j].IsJoin) players[i++] = MainForm.playerList[j];
             }
             state = STATE.EyeCatch;
 

@@ -33,13 +33,17 @@ namespace AltaZa.Tests
 
         static Charctor Boss { get { return (Charctor)Game.Get(Game.Get(Game.Scene, "gs"), "boss"); } }
 
-        /// <summary>Player 1 picks Reimu and starts; the eye-catch and START are cut short.</summary>
-        static object Stage()
+        /// <summary>
+        /// Player 1 picks Reimu and starts, or player 2 alone picks Sakuya and starts; the
+        /// eye-catch and START are cut short.
+        /// </summary>
+        static object Stage(bool second = false)
         {
             Game.Title();
             Menu(3);
-            Pick(Game.A, Game.Up, Game.Right, 5);
-            Game.Press(Game.Pause);
+            if (second) Pick(Game.A2, Game.Up2, Game.Right2, 2);
+            else Pick(Game.A, Game.Up, Game.Right, 5);
+            Game.Press(second ? Keys.Space : Game.Pause);
             Game.Set(Game.Get(Game.Scene, "eContent"), "time", 120);
             Game.Frames(1);
             object gs = Game.Get(Game.Scene, "gs");
@@ -90,6 +94,32 @@ namespace AltaZa.Tests
             boss.HP.SetDamage((boss.HP.HP - 6) / 10);
             Game.Frames(90);
             Assert.True(me.HP.HP + you.HP.HP < hp);
+        }
+
+        [Fact]
+        public void PlayerTwoAlonePlaysItsPickUnderItsOwnKeys()
+        {
+            object gs = Stage(true);
+            Player p = MainForm.playerList[1];
+            Assert.Equal(new[] { p }, (Player[])Game.Get(gs, "players"));
+            Assert.Equal("sakuya", ((ICON[])Game.Get(Game.Get(Game.Scene, "eContent"), "playerIcon")).Single().CharaName);
+            Assert.IsType<Sakuya>(p.Target);
+            Assert.Contains(p.Target, MainForm.actors);
+            MainForm.actors.RemoveAll(a => a is BaseEnemy || a is Attack);
+            float x = p.Target.PositionX;
+            Game.Hold(Game.Right2, true); Game.Frames(10); Game.Hold(Game.Right2, false);
+            Assert.True(p.Target.PositionX > x);
+
+            // Game over, and player 2's retry starts a round with player 2 again.
+            Game.Set(Game.Get(gs, "m_pManager"), "m_lifePoint", 0);
+            p.Target.HP.SetDamage(100);
+            Game.Frames(2);
+            Game.Set(gs, "endTime", 179);
+            Game.Frames(1);
+            Assert.Equal("Lose", Game.State(Game.Scene));
+            Game.Press(Game.A2);
+            Assert.Equal("EyeCatch", Game.State(Game.Scene));
+            Assert.Equal(new[] { p }, (Player[])Game.Get(Game.Get(Game.Scene, "gs"), "players"));
         }
 
         [Fact]

@@ -53,6 +53,18 @@ namespace AltaZa.Tests
             return gs;
         }
 
+        /// <summary>With no lives left the player dies; the round finishes and the game-over prompt shows.</summary>
+        static void GameOver(object gs, Player p)
+        {
+            Game.Set(Game.Get(gs, "m_pManager"), "m_lifePoint", 0);
+            p.Target.HP.SetDamage(100);
+            Game.Frames(2);
+            Assert.Equal("Finish", Game.State(gs));
+            Game.Set(gs, "endTime", 179);
+            Game.Frames(1);
+            Assert.Equal("Lose", Game.State(Game.Scene));
+        }
+
         [Fact]
         public void TitleItemLeadsThroughSelectAndEyeCatchToAStageWhereBossAndPlayersHitEachOther()
         {
@@ -111,12 +123,7 @@ namespace AltaZa.Tests
             Assert.True(p.Target.PositionX > x);
 
             // Game over, and player 2's retry starts a round with player 2 again.
-            Game.Set(Game.Get(gs, "m_pManager"), "m_lifePoint", 0);
-            p.Target.HP.SetDamage(100);
-            Game.Frames(2);
-            Game.Set(gs, "endTime", 179);
-            Game.Frames(1);
-            Assert.Equal("Lose", Game.State(Game.Scene));
+            GameOver(gs, p);
             Game.Press(Game.A2);
             Assert.Equal("EyeCatch", Game.State(Game.Scene));
             Assert.Equal(new[] { p }, (Player[])Game.Get(Game.Get(Game.Scene, "gs"), "players"));
@@ -150,13 +157,7 @@ namespace AltaZa.Tests
             Assert.False(p.Target.IsDead());
             Assert.Equal(2, Game.Get(lives, "m_lifePoint"));
 
-            Game.Set(lives, "m_lifePoint", 0);
-            p.Target.HP.SetDamage(100);
-            Game.Frames(2);
-            Assert.Equal("Finish", Game.State(gs));
-            Game.Set(gs, "endTime", 179);
-            Game.Frames(1);
-            Assert.Equal("Lose", Game.State(Game.Scene));
+            GameOver(gs, p);
             Game.Press(Game.A);
             Assert.Equal("EyeCatch", Game.State(Game.Scene));
             object retry = Game.Get(Game.Scene, "gs");

@@ -90,7 +90,7 @@ namespace AltaZa
         }
         void Pointing()
         {
-
+            this.state = STATE.Stay;
         }
 
         public bool IsPointing()
@@ -114,8 +114,8 @@ namespace AltaZa
         public override void ColledAction(BaseCharactor b)
         {
             base.ColledAction(b);
-            // Becomes Pointing on contact with a Cursor; nothing in this class switches it back to
-            // Stay.
+            // Becomes Pointing on contact with a Cursor; Update switches it back to Stay, so it
+            // stays Pointing only while contact continues.
             if (b is Cursor)
             {
                 this.state = STATE.Pointing;

@@ -80,9 +80,9 @@ namespace AltaZa
 
 		void Fall()
 		{
-			// Subtracting a negative offset moves the parent downward by 0, 1, up to 14. The
+			// Subtracting a negative offset moves the parent downward by 1, 2, up to 15. The
 			// landing triggers when jump returns to 15.
-			parent.Position += lineRoot - new Vector2(0, -jump++);
+			parent.Position += lineRoot - new Vector2(0, -(++jump));
 			parent.Scale -= (float)jump / 200f;
 			_scale = parent.Scale;
 			
@@ -349,6 +349,7 @@ namespace AltaZa
 			_direction = parent.Direction;
 			theta = MyMath.Rad(_direction);
 			frameCount = 0;
+			time = 0;
 		}
 
 		public override void Update()

@@ -148,7 +148,7 @@ namespace AltaZa.Enemy
                 }
 
                 //ターゲットを探してまだなかったら
-                if (this.target.IsDead())
+                if (this.target == null || this.target.IsDead())
                 {
                     this.state = STATE.Stay;
                 }
@@ -421,7 +421,7 @@ namespace AltaZa.Enemy
                 {
                     m_evansTime--;
                 }
-                else
+                else if (m_evansFlag)
                 {
                     // そのままおさらば
                     m_evansFlag = false;
@@ -435,7 +435,7 @@ namespace AltaZa.Enemy
         {
             base.Stay();
 
-            if(!target.IsDead())
+            if(target != null && !target.IsDead())
                 this.state = STATE.Move;
         }
 

@@ -199,7 +199,8 @@ namespace AltaZa.Enemy
                     if (!e.Target.IsDead())
                     {
                         target = e.Target;
-                        state = STATE.Move;
+                        if (state == STATE.Stay)
+                            state = STATE.Move;
                     }
                 }
 

@@ -549,7 +549,7 @@ namespace AltaZa
             else
             {
                 shotInterval--;
-                if (!target.IsDead() || !HasCollied(target))
+                if (target.IsDead() || !HasCollied(target))
                 {
                     state = STATE.Stay;
                 }
@@ -1364,6 +1364,11 @@ namespace AltaZa
             // the frog is made or while it runs.
             if (parent.IsHitStop || parent.IsFall || parent.IsOutSideOperation)
             {
+                if (state == STATE.Move)
+                {
+                    parent.HitFlag = true;
+                    parent.c.Alpha = 255;
+                }
                 state = STATE.Dead;
             }
 

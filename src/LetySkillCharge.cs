@@ -275,6 +275,14 @@ namespace AltaZa
                 }
             }
 
+            // Interrupted mid-jump: give the parent back its grounded, hittable state.
+            if (state == STATE.Up || state == STATE.Down)
+            {
+                parent.IsAir = false;
+                parent.HitFlag = true;
+                parent.IsUnvFlag = false;
+            }
+
             state = STATE.Dead;
         }
 

@@ -507,7 +507,7 @@ namespace AltaZa
                         }
                         catch (InputException e2)
                         {
-                            break;
+                            continue;
                         }
                     }
                 }
@@ -518,7 +518,7 @@ namespace AltaZa
                 }
                 catch (InputException e2)
                 {
-                    break;
+                    continue;
                 }
                 // More than one player may share a pad number. Each one gets its own copy of that
                 // pad's state.

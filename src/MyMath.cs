@@ -16,8 +16,8 @@ namespace AltaZa
         {
             float d = Vector3.Dot(a, b);
             float t;
-            // Math.Acos already returns radians, and that result is passed through Rad once more.
-            t = MyMath.Rad((float)Math.Acos(d));
+            // Math.Acos already returns radians, so the result is used as is.
+            t = (float)Math.Acos(d);
             if (Vector3.Cross(a, b).Y < 0)
             {
                 t *= -1;
@@ -168,9 +168,9 @@ namespace AltaZa
                     theta -= 360;
                 }
             }
-            // The wrap above is in degrees, but Math.Cos and Math.Sin take radians, so theta is
-            // used here as radians.
-            Vector2 moveVector = new Vector2((float)Math.Cos(theta) * speed, (float)Math.Sin(theta) * speed);
+            // The wrap above is in degrees, and Math.Cos and Math.Sin take radians, so theta is
+            // converted first.
+            Vector2 moveVector = new Vector2((float)Math.Cos(MyMath.Rad(theta)) * speed, (float)Math.Sin(MyMath.Rad(theta)) * speed);
             // Both components are negated, so the returned vector points opposite to (cos, sin).
             moveVector.X *= -1;
             moveVector.Y *= -1;

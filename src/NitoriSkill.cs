@@ -130,6 +130,7 @@ namespace AltaZa
             dummy = new Charctor();
 
             EffectStick effect = new EffectStick(3, dummy, Vector2.Empty);
+            effectList.Clear();
             effectList.Add(effect);
             isCatch = false;
             catchTarget = null;

@@ -111,10 +111,12 @@ namespace AltaZa
                     // The doll appears 100 units ahead in the facing direction; Init then pulls it
                     // back toward this fighter until it lands on a flagged map tile.
                     Vector2 pos = _position + Poler(_direction,100);
-                    // Random.Next(0) returns 0, so when no foe qualifies, target[0] throws on the
-                    // empty list.
-                    this.strawDoll.Init(target[randomCore.Next(target.Count)],pos,this);
-                    MainForm.AddReserved(this.strawDoll);
+                    // The doll is summoned only when at least one foe qualifies.
+                    if (target.Count > 0)
+                    {
+                        this.strawDoll.Init(target[randomCore.Next(target.Count)],pos,this);
+                        MainForm.AddReserved(this.strawDoll);
+                    }
                 }
                 else
                 {

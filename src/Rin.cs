@@ -127,7 +127,7 @@ namespace AltaZa
                 if (l.Count == 0)
                     Bomb();
                 else
-                    target = l[randomCore.Next(l.Count - 1)];
+                    target = l[randomCore.Next(l.Count)];
                 // The chase lasts 300 frames before a new search.
                 traceTime = 300;
             }

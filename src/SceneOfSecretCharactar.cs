@@ -20,11 +20,13 @@ namespace AltaZa
         private Texture CutTexture { get; set; }
         public SceneOfSecretCharactar( MainForm f ) : base( f )
         {
-            // Alt+PrintScreen puts an image of the active window on the clipboard, and the next
-            // line reads it back. This must run before the clipboard is read, or the slices come
-            // from whatever the clipboard held before.
-            System.Windows.Forms.SendKeys.SendWait("%{PRTSC}");
-            Bitmap image = (Bitmap)Clipboard.GetImage();
+            // The window, border and title bar included, is copied from the screen into a bitmap,
+            // so the slices come from what the window shows now.
+            Bitmap image = new Bitmap(f.Bounds.Width, f.Bounds.Height);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.CopyFromScreen(f.Bounds.Location, Point.Empty, f.Bounds.Size);
+            }
             CutTexture = Texture.FromBitmap( MainForm.D3Ddevice, image ,Usage.None , Pool.Managed );
 
             // The left half's source starts 3 px in and 29 px down, the same offsets held in

@@ -174,6 +174,7 @@ namespace AltaZa
                 {
                     this.state = STATE.PleaseAnyKey;
 
+                    this.bgm.Stop();
                     this.bgm = new BGM("./resource/op.mp3", 10000.0, 0.0, true);
                     this.bgm.Play();
                     isEndTitle = true;

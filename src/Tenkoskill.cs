@@ -108,6 +108,7 @@ namespace AltaZa
                     GameSystem.AddBlastEffect(_position);
                     c.HitParent = parent;
                     Death();
+                    state = STATE.Dead;
                 }
             }
             else if (b is Box)

@@ -34,6 +34,7 @@ namespace AltaZa
         public void Init(Charctor p)
         {
             state = STATE.Move;
+            time = 0;
             length = 0;
             _scale = 0.1f;
             _hitflag = false;

@@ -90,7 +90,9 @@ namespace AltaZa
         }
         private void Return()
         {
-            _position += _v;
+            double d = MyMath.Hypotenuse(_position, firstPoint);
+            if (d <= _v.Length() || MyMath.Hypotenuse(_position + _v, firstPoint) >= d) _position = firstPoint;
+            else _position += _v;
             // The return stops within 20 px of the start point, and gives back the owner's hit box
             // and grounded state.
             if (MyMath.Hypotenuse(_position, firstPoint) < 20)
@@ -208,6 +210,7 @@ namespace AltaZa
                     Attack a = b as Attack;
                 
                     EffectBomb bomb = new EffectBomb();
+                    effectList.Clear();
                     effectList.Add(bomb);
                     a.SetEffect(effectList);
                 }

@@ -137,10 +137,14 @@ namespace AltaZa
         /// </summary>
         void Stay()
         {
-            // Death is called every Stay frame; it only sets Dead once disappearFlag is off, and
+            // Death is called once the wait ends; it only sets Dead once disappearFlag is off, and
             // sets nothing when it is on.
-            if (time < 0) disappearFlag = true;
-            Death();
+            time--;
+            if (time < 0)
+            {
+                disappearFlag = true;
+                Death();
+            }
         }
 
         /// <summary>

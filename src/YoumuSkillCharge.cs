@@ -136,6 +136,7 @@ namespace AltaZa
 		{
 			state = STATE.Dead;
 			parent.HitFlag = true;
+			_hitflag = false;
 		}
 
 		public override void ColledAction(BaseCharactor b)

@@ -787,7 +787,9 @@ namespace AltaZa
             // スイカでの引き寄せの処理
             if (_parent.IsHitStop || _parent.IsOutSideOperation||_parent.IsFall)
             {
+                _parent.IsUnvFlag = false;
                 Dead();
+                return;
             }
             // The parent stays invulnerable for as long as Attract runs; End() is what clears this
             // flag again.

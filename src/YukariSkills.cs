@@ -145,6 +145,7 @@ namespace AltaZa
             length = 0;
             _scale = 0.1f;
             _hitflag = false;
+            time = 0;
             _flag = true;
             _drawFlag = true;
             _position = Parent.Position;

@@ -128,12 +128,13 @@ namespace AltaZa.Enemy
                     if (!p.Target.IsDead())
                     {
                         this.target = p.Target;
-                        this.state = STATE.Move;
+                        if (this.state == STATE.Stay)
+                            this.state = STATE.Move;
                     }
                 }
 
                 //ターゲットを探してまだなかったら
-                if (this.target.IsDead())
+                if (this.target == null || this.target.IsDead())
                 {
                     this.state = STATE.Stay;
                 }
@@ -315,7 +316,7 @@ namespace AltaZa.Enemy
         {
             base.Stay();
 
-            if(!target.IsDead())
+            if(target != null && !target.IsDead())
                 this.state = STATE.Move;
         }
 

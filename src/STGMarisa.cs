@@ -253,6 +253,7 @@ namespace AltaZa
                 length = 0;
                 _scale = 0.1f;
                 _hitflag = false;
+                time = 0;
                 
                 _flag = true;
                 _drawFlag = true;

@@ -183,5 +183,7 @@ namespace AltaZa.Tests
         }
 
         public static string State(object scene) { return Get(scene, "state").ToString(); }
+
+        public static bool Playing(object bgm) { return (bool)Get(Get(bgm, "music"), "Playing"); }
     }
 }

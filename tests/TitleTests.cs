@@ -24,8 +24,12 @@ namespace AltaZa.Tests
         public void TheLogoEndsByItselfAndPauseSkipsIt()
         {
             Game.Title();
+            object track = Game.Get(Game.Scene, "bgm");
             Game.Frames(200);
             Assert.Equal("PleaseAnyKey", Game.State(Game.Scene));
+            // The menu's music takes over from the title's track, which stops.
+            Assert.False(Game.Playing(track));
+            Assert.True(Game.Playing(Game.Get(Game.Scene, "bgm")));
             Game.Title();
             Game.Press(Game.Pause);
             Assert.Equal("PleaseAnyKey", Game.State(Game.Scene));

@@ -29,20 +29,26 @@ namespace AltaZa.Tests
             Game.Press(a);
         }
 
-        static bool Playing(object bgm) { return (bool)Game.Get(Game.Get(bgm, "music"), "Playing"); }
-
         static Charctor Boss { get { return (Charctor)Game.Get(Game.Get(Game.Scene, "gs"), "boss"); } }
 
         /// <summary>
-        /// Player 1 picks Reimu and starts, or player 2 alone picks Sakuya and starts; the
-        /// eye-catch and START are cut short.
+        /// Player 1 picks Reimu, or the named character with the cursor put on its icon, and
+        /// starts, or player 2 alone picks Sakuya and starts; the eye-catch and START are cut short.
         /// </summary>
-        static object Stage(bool second = false)
+        static object Stage(bool second = false, string name = null)
         {
             Game.Title();
             Menu(3);
             if (second) Pick(Game.A2, Game.Up2, Game.Right2, 2);
-            else Pick(Game.A, Game.Up, Game.Right, 5);
+            else if (name == null) Pick(Game.A, Game.Up, Game.Right, 5);
+            else
+            {
+                Game.Press(Game.A);
+                ((System.Collections.Generic.List<Cursor>)Game.Get(Game.Scene, "curList"))[0].Position =
+                    MainForm.actors.OfType<ICON>().First(i => i.CharaName == name).Position;
+                Game.Frames(1);
+                Game.Press(Game.A);
+            }
             Game.Press(second ? Keys.Space : Game.Pause);
             Game.Set(Game.Get(Game.Scene, "eContent"), "time", 120);
             Game.Frames(1);
@@ -72,7 +78,7 @@ namespace AltaZa.Tests
             object title = Game.Scene;
             Menu(3);
             Assert.IsType<SceneOfSingleSelectCharactor>(Game.Scene);
-            Assert.False(Playing(Game.Get(title, "bgm")));
+            Assert.False(Game.Playing(Game.Get(title, "bgm")));
 
             Pick(Game.A, Game.Up, Game.Right, 5);
             Pick(Game.A2, Game.Up2, Game.Right2, 2);
@@ -130,6 +136,20 @@ namespace AltaZa.Tests
         }
 
         [Fact]
+        public void ParseeAloneCastsHerChargeSkillWithNoFoeToCurse()
+        {
+            object gs = Stage(name: "parsee");
+            Charctor parsee = MainForm.playerList[0].Target;
+            Assert.IsType<Parsee>(parsee);
+            Game.Set(parsee, "charge", 100f);
+            Game.Press(Game.B);
+            Game.Frames(45);
+            Assert.Empty(MainForm.actors.OfType<StrawDoll>());
+            Assert.True(parsee.Controll);
+            Assert.Equal("Playing", Game.State(gs));
+        }
+
+        [Fact]
         public void BossDeathEndsInTheWinScreenThenANewRound()
         {
             object gs = Stage();
@@ -167,7 +187,7 @@ namespace AltaZa.Tests
             Game.SetEnum(Game.Scene, "state", "Lose");
             Game.Press(Game.D);
             Assert.IsType<SceneOfTitle>(Game.Scene);
-            Assert.False(Playing(SceneOfSingleMode.bgm));
+            Assert.False(Game.Playing(SceneOfSingleMode.bgm));
         }
 
         [Fact]
@@ -182,7 +202,7 @@ namespace AltaZa.Tests
             // Back to the select: its pick is kept, and Pause starts a new round.
             Game.Press(Game.Pause, Game.Down, Game.A);
             Assert.IsType<SceneOfSingleSelectCharactor>(Game.Scene);
-            Assert.False(Playing(SceneOfSingleMode.bgm));
+            Assert.False(Game.Playing(SceneOfSingleMode.bgm));
             Game.Press(Game.Pause);
             Assert.Equal("EyeCatch", Game.State(Game.Scene));
             Assert.NotSame(gs, Game.Get(Game.Scene, "gs"));

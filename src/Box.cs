@@ -189,7 +189,7 @@ namespace AltaZa
                 // Only a moving box hurts a character, and never the one that launched it.
                 if (this.state == STATE.Move && !this.parent.Equals(b))
                 {
-                    EffectDamage ed = new EffectDamage(20, 20, true, (int)_direction);
+                    EffectDamage ed = new EffectDamage(20, 20, true, _direction);
                     this.effectList.Add(ed);
                     foreach (Effect e in this.effectList)
                         ((Charctor)b).SetEffect(e);

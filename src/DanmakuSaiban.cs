@@ -212,7 +212,7 @@ namespace AltaZa
             if (frameCount % 5 == 0)
             {
                 MainForm.SetOfSound("shot2");
-                NormalBullet a = new NormalBullet("shot1", kaigo_rect, parant, _position, (float)randomCore.Next(200, 500) * 0.01f, 5f, 1f, (short)randomCore.Next(0, 360), 0);
+                NormalBullet a = new NormalBullet("shot1", kaigo_rect, parant, _position, randomCore.Next(200, 500) * 0.01f, 5f, 1f, (short)randomCore.Next(0, 360), 0);
                 a.SetBulletData(15f, false, false, 15, true);
                 MainForm.AddReserved(a);
                 nowBulletCount++;

@@ -186,7 +186,7 @@ namespace AltaZa
             {
                 if (stamina < pStamina && canControll) { return; }
                 canControll = false;
-                float regulation = (float)-pStamina;
+                float regulation = -pStamina;
                 float power = 15;
                 int interval=20;
                 if (actionTime == 0)

@@ -72,7 +72,7 @@ namespace AltaZa
 			// The post-decrement lifts by 15, then 14, down to 1. Once jump reaches 0, the rise is
 			// over.
 			parent.Position += lineRoot + new Vector2(0, -jump--);
-			parent.Scale += (float)jump / 100f;
+			parent.Scale += jump / 100f;
 			_scale = parent.Scale;
 
 			if (jump == 0) state = STATE.Fall;
@@ -83,7 +83,7 @@ namespace AltaZa
 			// Subtracting a negative offset moves the parent downward by 1, 2, up to 15. The
 			// landing triggers when jump returns to 15.
 			parent.Position += lineRoot - new Vector2(0, -(++jump));
-			parent.Scale -= (float)jump / 200f;
+			parent.Scale -= jump / 200f;
 			_scale = parent.Scale;
 			
 
@@ -157,7 +157,7 @@ namespace AltaZa
 				if (!c.IsUnvFlag)
 				{
 					// Damage scales with the target's weight, so a Weight of 40 takes 20.
-					EffectDamage ed = new EffectDamage(20 * (b as Charctor).Weight / 40f, 10, true, (int)_direction, true);
+					EffectDamage ed = new EffectDamage(20 * (b as Charctor).Weight / 40f, 10, true, _direction, true);
 					// Only the single effect built here is applied on each hit.
 					effectList.Clear();
 					effectList.Add(ed);
@@ -537,7 +537,7 @@ namespace AltaZa
 				{
 					// This is low damage per hit, because the beam keeps touching the target on
 					// every frame it overlaps.
-					EffectDamage ed = new EffectDamage(0.7f, 8, false, (int)_direction, true);
+					EffectDamage ed = new EffectDamage(0.7f, 8, false, _direction, true);
 					c.SetEffect(ed);
 				}
 				c.HitParent = parent;

@@ -195,7 +195,7 @@ namespace AltaZa
                     list.Add(NewAttack);
                 }
 
-                _direction += (short)interval;
+                _direction += interval;
 
                 // Reaching 24 circles fires them all at once.
                 if (list.Count == 24)

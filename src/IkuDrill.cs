@@ -144,7 +144,7 @@ namespace AltaZa
                     
                     if (!location.IsUnvFlag)
                     {
-                        EffectDamage tmp = new EffectDamage(0.9f, 3, false, (int)_direction);
+                        EffectDamage tmp = new EffectDamage(0.9f, 3, false, _direction);
                         location.SetEffect(tmp);
                     }
                     GameSystem.AddBlastEffect(_position);

@@ -145,14 +145,14 @@ namespace AltaZa
                 NormalBullet a;
                 // Subtracting the gap gives d + 30, d and d - 30: a spread of three bullets 30
                 // degrees apart.
-                short gap = (short)-30;
+                short gap = -30;
                 for (short i = 0; i < 3; i++)
                 {
                     short d = (short)(_direction - gap);
                     a = new NormalBullet("shot1", new Rectangle(0, 100, 9, 18), parent, _position, 2f, 5f, 1f, d, 0);
                     a.SetBulletData(10, false, false, 10, false);
                     childList.Add(a);
-                    gap += (short)30;
+                    gap += 30;
                 }
                 state = STATE.Dead;
             }

@@ -145,7 +145,7 @@ namespace AltaZa
                         // At weight 60 the hit stop is 20 * 1.5 = 30 frames.
                         float hitStop = 20 * (parent.Weight / 60 * 1.5f);
 
-                        EffectDamage effect = new EffectDamage(damege, (int)hitStop, true, (int)_direction);
+                        EffectDamage effect = new EffectDamage(damege, (int)hitStop, true, _direction);
                         target.SetEffect(effect);
                     }
 

@@ -185,32 +185,32 @@ namespace AltaZa
             if (scene == SCENE.タイトルシーン && nowScene == null)
             {
                 SceneOfTitle sceneTitle = new SceneOfTitle(this);
-                nowScene = (SceneOfBase)sceneTitle;
+                nowScene = sceneTitle;
             }
             else if (scene == SCENE.キャラクター選択シーン && nowScene == null)
             {
                 SceneOfSelectCharactor selectCharactor = new SceneOfSelectCharactor(this);
-                nowScene = (SceneOfBase)selectCharactor;
+                nowScene = selectCharactor;
             }
             else if (scene == SCENE.シングルキャラクタ選択シーン && nowScene == null)
             {
                 SceneOfSingleSelectCharactor singleselectCharactor = new SceneOfSingleSelectCharactor(this);
-                nowScene = (SceneOfBase)singleselectCharactor;
+                nowScene = singleselectCharactor;
             }
             else if (scene == SCENE.シングルモードシーン && nowScene == null)
             {
                 SceneOfSingleMode singlemode = new SceneOfSingleMode(this);
-                nowScene = (SceneOfBase)singlemode;
+                nowScene = singlemode;
             }
             else if (scene == SCENE.メインシーン && nowScene == null)
             {
                 SceneOfMain sceneMain = new SceneOfMain(this);
-                nowScene = (SceneOfBase)sceneMain;
+                nowScene = sceneMain;
             }
             else if (scene == SCENE.オプションシーン && nowScene == null)
             {
                 SceneOfDiagram sceneDiagram = new SceneOfDiagram(this);
-                nowScene = (SceneOfBase)sceneDiagram;
+                nowScene = sceneDiagram;
 
             }
             nowScene.Init();
@@ -402,8 +402,8 @@ namespace AltaZa
             try
             {
                 FontDescription fontD = new FontDescription();
-                fontD.Width = (int)8;
-                fontD.Height = (int)16;
+                fontD.Width = 8;
+                fontD.Height = 16;
                 fontD.FaceName = "ＭＳ ゴシック";
                 fontD.Quality = FontQuality.ClearTypeNatural;
                 _font = new Microsoft.DirectX.Direct3D.Font(D3Ddevice, fontD);
@@ -711,7 +711,7 @@ namespace AltaZa
                 else if(value.IndexOf(".wav")>-1)
                 {
                     soundWav = new SE();
-                    soundWav.SetSound((string)value, ms);
+                    soundWav.SetSound(value, ms);
                     seList.Add(soundWav);
                 }
             }

@@ -65,7 +65,7 @@ namespace AltaZa {
 					MainForm.SetOfSound("shot1");
 					Attack rs = new MarisaSkill(this);
 					rs.SetBulletData(2, false, false, 25,false);
-					(this as Charctor).SetAttack(rs);
+					this.SetAttack(rs);
 					this.StaminaRegulate(-6f);
 					stopTime = 15;
 				}

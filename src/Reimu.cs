@@ -26,7 +26,7 @@ namespace AltaZa {
 					MainForm.SetOfSound("shot1");
 					Attack rs = new ReimuSkill("shot1", 1, 1, 16, 16, false, 6, this, 0, 8, 1);
 					rs.SetBulletData(10, false, false, 5,true);
-					(this as Charctor).SetAttack(rs);
+					this.SetAttack(rs);
 					this.StaminaRegulate(-4f);
 					stopTime = 5;
 				}

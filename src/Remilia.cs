@@ -932,7 +932,7 @@ namespace AltaZa
                 // absorption, then switches to Return.
                 target.HitFlag = true;
                 EffectDamage t = new EffectDamage(
-                            10, 0, false, (int)_direction, true);
+                            10, 0, false, _direction, true);
                 EffectSpeedFix ef = new EffectSpeedFix(300, 0.3f);
                 EffectAbsorption ea = new EffectAbsorption(parent, 0, 15);
 

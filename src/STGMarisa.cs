@@ -428,7 +428,7 @@ namespace AltaZa
                             // Deals steady damage to each character it touches on every frame, so
                             // long contact adds up. Targets already invincible take no damage but
                             // are still tagged with HitParent.
-                            EffectDamage dam = new EffectDamage(.7f, 5, false, (int)_direction, true);
+                            EffectDamage dam = new EffectDamage(.7f, 5, false, _direction, true);
                             c.SetEffect(dam);
                         }
                         

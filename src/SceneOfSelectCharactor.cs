@@ -62,7 +62,7 @@ namespace AltaZa
             for (int i = 0; i < MainForm.playerList.Count; i++)
             {
                 // Cursors sit 148 px apart from x = 35, one slot per player: 35, 183, 331, 479.
-                Cursor c = new Cursor(MainForm.playerList[i], new PointF((float)(35+(128*i)+(20*i)),318), i,SCENE.メインシーン);
+                Cursor c = new Cursor(MainForm.playerList[i], new PointF(35+(128*i)+(20*i),318), i,SCENE.メインシーン);
                 curList.Add(c);
             }
             foreach (Cursor c in curList)

@@ -193,7 +193,7 @@ namespace AltaZa
             // WP is the whole-number win percentage, with any fraction cut off: 2 wins in 3 plays
             // gives 66. Zero plays or zero wins gives 0, so there is no division by zero. Later
             // calls to AddPlayCount or AddWinCount do not update WP.
-            WP = (PlayCount != 0 && WinCount != 0) ? (int)(((float)WinCount / (float)PlayCount) * 100.0f) : 0;
+            WP = (PlayCount != 0 && WinCount != 0) ? (int)((WinCount / (float)PlayCount) * 100.0f) : 0;
             tex = new MyTexture();
             tex.name = Name;
             MainForm.SearchOfTexture(ref tex, "chara");

@@ -31,7 +31,7 @@ namespace AltaZa
             hitParent = c;
             // The seed spawns already damaged with 10 knockback in the summoner's facing
             // direction, so it is pushed away from them on arrival.
-            EffectDamage ef = new EffectDamage(10, 0, true, (int)c.Direction);
+            EffectDamage ef = new EffectDamage(10, 0, true, c.Direction);
             SetDamaged(ef);
             // Kept separately from hitParent so the blast made on release always belongs to the
             // summoner, whoever last hit the seed.

@@ -78,8 +78,8 @@ namespace AltaZa
                     }
                     else
                     {
-                        float x = (float)randomCore.Next(110, 526);
-                        float y = (float)randomCore.Next(80, 400);
+                        float x = randomCore.Next(110, 526);
+                        float y = randomCore.Next(80, 400);
                         arrivedPoint = new Vector2(x, y);
                         _direction = (short)MyMath.PolarTheta(_position, arrivedPoint);
                         _v = Poler(_direction, _speed);

@@ -216,7 +216,7 @@ namespace AltaZa
                     {
                         // Knockback is taken from the beam's current heading, not from where the
                         // target is.
-                        EffectDamage e = new EffectDamage(0.7f, 5, false, (int)_direction, true);
+                        EffectDamage e = new EffectDamage(0.7f, 5, false, _direction, true);
                         c.SetEffect(e);
                     }
                     c.HitParent = parent;

@@ -130,7 +130,7 @@ namespace AltaZa{
 					(superYugi.texture,
 					_rect,
 					new System.Drawing.SizeF(imageWitdh * _scale, imageHeight * _scale),
-					new System.Drawing.PointF((float)(imageWitdh / 2), (float)(imageHeight / 2)),
+					new System.Drawing.PointF(imageWitdh / 2, imageHeight / 2),
 					theta,
 					new System.Drawing.PointF(_position.X, _position.Y),
 					System.Drawing.Color.FromArgb(c.Alpha, c.Red, c.Green, c.Blue));

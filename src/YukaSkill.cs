@@ -237,7 +237,7 @@ namespace AltaZa
                     {
                         // The remaining momentum becomes the damage dealt. After hitting one
                         // character it stops and goes back to Stay.
-                        EffectDamage e = new EffectDamage(damage, 20, true, (int)_direction);
+                        EffectDamage e = new EffectDamage(damage, 20, true, _direction);
                         (b as Charctor).SetEffect(e);
                         damage = 0;
                         state = STATE.Stay;

@@ -453,7 +453,7 @@ namespace AltaZa
                 Vector2 v2 = new Vector2(target.PositionX - this._position.X, target.PositionY - this._position.Y);
                 // Turns 4 degrees per frame toward whichever side the target lies on, judged by
                 // the sign of the cross product.
-                if (Vector2.Ccw(Poler((int)(_direction), 1.0f),v2)>0)
+                if (Vector2.Ccw(Poler(_direction, 1.0f),v2)>0)
                 {
                     _direction+=4;
                 }

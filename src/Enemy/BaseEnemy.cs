@@ -24,7 +24,7 @@ namespace AltaZa.Enemy
             this._direction = (short)dir;
             // Each 45 degrees is one animation row: 0 gives row 0, 90 gives row 2, and 315 gives
             // row 7.
-            animationPattern = (int)(_direction / 45);
+            animationPattern = _direction / 45;
         }
 
         public override void ColledAction(BaseCharactor b)

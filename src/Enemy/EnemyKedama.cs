@@ -98,7 +98,7 @@ namespace AltaZa.Enemy
                         {
                         float dmage = 15;
                         int t = 15;
-                        EffectDamage eff = new EffectDamage(dmage, t, true, (int)_direction);
+                        EffectDamage eff = new EffectDamage(dmage, t, true, _direction);
                         c.SetEffect(eff);
                         }
                         GameSystem.AddBlastEffect(_position);

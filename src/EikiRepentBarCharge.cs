@@ -381,11 +381,11 @@ namespace AltaZa
 
 			c.CheckOfFloat();
 
-			// The four corners form the hit rectangle. It starts at the parent, extends 64 *
-			// length along the direction, and is Width * _scale wide.
+			// The four corners form the hit rectangle. It starts at the parent, extends 26 *
+			// length along the direction, as far as Draw's segments reach, and is Width * _scale wide.
 			points[0] = _position + Poler(_direction + 90, Width / 2 * _scale);
-			points[1] = _position + Poler(_direction, 64 * length) + Poler(_direction + 90, Width / 2 * _scale);
-			points[2] = _position + Poler(_direction, 64 * length) + Poler(_direction - 90, Width / 2 * _scale);
+			points[1] = _position + Poler(_direction, 26 * length) + Poler(_direction + 90, Width / 2 * _scale);
+			points[2] = _position + Poler(_direction, 26 * length) + Poler(_direction - 90, Width / 2 * _scale);
 			points[3] = _position + Poler(_direction - 90, Width / 2 * _scale);
 
 

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AltaZa.Tests
 {
-    /// <summary>The moves and effects that the first commit named and did not hold, in a versus match.</summary>
+    /// <summary>The moves and effects that the first commit named and did not hold, and the reach of Alice's doll laser, in a versus match.</summary>
     public class CharacterTests
     {
         static float Hp(Charctor c) { return c.HP.HP; }
@@ -132,6 +132,27 @@ namespace AltaZa.Tests
             Assert.True(Until(() => Alive<Photosynthesis>(), 5));
             Assert.True(Until(() => Hp(reimu) > hp, 70));
             Assert.True(Until(() => !Alive<Photosynthesis>(), 300));
+        }
+
+        [Fact]
+        public void AlicesDollLaserHitsAsFarAsItIsDrawnAndNoFarther()
+        {
+            Game.Match("alice", "reimu", true);
+            Charctor alice = Game.Fighter(0), reimu = Game.Fighter(1);
+            Game.Place(alice, 200, 380, 180);
+            Game.Press(Game.B);
+            Game.Frames(15);
+            AliceDoll doll = MainForm.actors.OfType<AliceDoll>().Single();
+            // 22 segments of 26: the beam is drawn 572 long, so Reimu 600 away is past its end.
+            Game.Place(doll, -80, 240, 90);
+            Game.Place(reimu, 520, 240, 270);
+            Game.Set(alice, "charge", 100f);
+            Game.Press(Game.A);
+            Assert.True(Until(() => Alive<LaserShot>() && MainForm.actors.OfType<LaserShot>().Single().HitFlag, 60));
+            Game.Frames(5);
+            Assert.Equal(1000, Hp(reimu));
+            Game.Place(reimu, 450, 240, 270);
+            Assert.True(Until(() => Hp(reimu) < 1000, 5));
         }
 
         [Fact]

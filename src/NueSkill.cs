@@ -85,7 +85,7 @@ namespace AltaZa
                         at = new YugiSkill("meny", 10, 0, 32, 32, false, 2f, parent, 0, 16f, 1f);
                         at.SetBulletData(20, true, false, 15, true);
                     }
-                    
+                    childList.Add(at);
                 }
                 // Needs an exact match with 30, and frameCount rises by exactly one each frame.
                 if (frameCount == 30)
